@@ -321,7 +321,7 @@ namespace WCFDeployer
         /// </summary>
         private static bool isInsideFolder(string sFolder, string sPath)
         {
-            string sBase = Path.GetFullPath(sFolder).TrimEnd('\\') + "\\";
+            string sBase = Path.GetFullPath(sFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             return Path.GetFullPath(sPath).StartsWith(sBase, StringComparison.OrdinalIgnoreCase);
         }
 
