@@ -304,6 +304,20 @@ namespace WCFDeployer
 
         private void frmMain_FormClosed(object sender, FormClosedEventArgs e)
         {
+            string exeFile = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
+            string sLogName = exeFile + "\\deployment.log";
+            if (m_bLoginDone)
+            {
+                UploadLogToServer();
+                try
+                {
+                    DeployerWCFServiceInterface.Instance.IDeployerWCFServiceClient.DeployerQuit(new IDeployWCFServiceBase.ServiceDataContract.DeployerQuitRequest(m_sUserID));
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.LogMessage(sLogName, ex.Message + ex.StackTrace);
+                }
+            }
         }
 
         #region HELPER METHODS

@@ -116,6 +116,25 @@ namespace WCFDeployer.Tests
                 Thread.Sleep(100);
             }
             Assert.Equal(new[] { "alice", "openFendalin?#*$sesame", "WCFDeployerTests" }, File.ReadAllLines(sArguments));
+            Assert.Contains("start application", File.ReadAllText(Directory.GetFiles(Path.Combine(m_sServerFolder, "logs")).Single()));
+            Assert.False(File.Exists(Path.Combine(sCopy, "deployment.log")));
+            Assert.Empty(m_oService.Sessions);
+        }
+
+        [Fact]
+        public void LogLongerThanOneChunkIsUploadedWhole()
+        {
+            frmLogin frm = new frmLogin(APPLICATION);
+            frm.Username = "alice";
+            frm.Password = "open sesame";
+            frm.cmbOK_Click(null, null);
+            string sLog = string.Join("\n", Enumerable.Range(0, 2000).Select(i => "line " + i));
+            File.WriteAllText(Path.Combine(m_sBinFolder, "deployment.log"), sLog);
+
+            new frmMain().UploadLogToServer();
+
+            Assert.Equal(sLog, File.ReadAllText(Directory.GetFiles(Path.Combine(m_sServerFolder, "logs")).Single()));
+            Assert.False(File.Exists(Path.Combine(m_sBinFolder, "deployment.log")));
         }
     }
 }
