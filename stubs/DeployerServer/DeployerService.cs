@@ -84,9 +84,9 @@ namespace DeployerServer
             else
             {
                 List<ApplicationFileInfo> listFiles = new List<ApplicationFileInfo>();
-                foreach (string sFile in Directory.GetFiles(sAppFolder))
+                using (SHA1 sha1 = SHA1.Create())
                 {
-                    using (SHA1 sha1 = SHA1.Create())
+                    foreach (string sFile in Directory.GetFiles(sAppFolder))
                     {
                         FileInfo oInfo = new FileInfo(sFile);
                         listFiles.Add(new ApplicationFileInfo(oInfo.Name, oInfo.LastWriteTimeUtc.Ticks.ToString(), sha1.ComputeHash(File.ReadAllBytes(sFile)), oInfo.Length));
@@ -114,15 +114,17 @@ namespace DeployerServer
             }
             else
             {
-                byte[] aContent = File.ReadAllBytes(sFile);
-                int iCount = Math.Max(0, Math.Min(CHUNK_SIZE, aContent.Length - oRequest.StartPos));
+                using (FileStream fileStream = File.OpenRead(sFile))
                 using (MemoryStream memoryStream = new MemoryStream())
                 {
+                    byte[] aChunk = new byte[CHUNK_SIZE];
+                    fileStream.Position = Math.Min(oRequest.StartPos, fileStream.Length);
+                    int iCount = fileStream.Read(aChunk, 0, CHUNK_SIZE);
                     using (GZipStream gzipStream = new GZipStream(memoryStream, CompressionMode.Compress))
                     {
-                        gzipStream.Write(aContent, Math.Min(oRequest.StartPos, aContent.Length), iCount);
+                        gzipStream.Write(aChunk, 0, iCount);
                     }
-                    oResponse = new GetAppFileResponse(true, memoryStream.ToArray(), oRequest.StartPos + iCount >= aContent.Length, true, "");
+                    oResponse = new GetAppFileResponse(true, memoryStream.ToArray(), fileStream.Position >= fileStream.Length, true, "");
                 }
             }
             Console.WriteLine("GetAppFile {0} from {1}: {2}", oRequest.FileName, oRequest.StartPos, oResponse.Result ? (oResponse.FileEnd ? "last chunk" : "chunk") : oResponse.ErrorInfo);

@@ -51,6 +51,18 @@ namespace WCFDeployer.Tests
             Registry.CurrentUser.DeleteSubKeyTree(COMPANY_KEY, false);
         }
 
+        /// <summary>
+        /// Logs alice in through the login dialog's OK button.
+        /// </summary>
+        private static frmLogin login()
+        {
+            frmLogin frm = new frmLogin(APPLICATION);
+            frm.Username = "alice";
+            frm.Password = "open sesame";
+            frm.cmbOK_Click(null, null);
+            return frm;
+        }
+
         [Fact]
         public void LoginListsMissingAndChangedFiles()
         {
@@ -60,11 +72,7 @@ namespace WCFDeployer.Tests
             {
                 File.Copy(Path.Combine(m_sAppFolder, "data.bin"), Path.Combine(sLocalFolder, "data.bin"), true);
                 File.WriteAllText(Path.Combine(sLocalFolder, "readme.txt"), "old");
-                frmLogin frm = new frmLogin(APPLICATION);
-                frm.Username = "alice";
-                frm.Password = "open sesame";
-
-                frm.cmbOK_Click(null, null);
+                frmLogin frm = login();
 
                 Assert.Equal(System.Windows.Forms.DialogResult.OK, frm.DialogResult);
                 Assert.Equal(new[] { "SampleApp.exe", "readme.txt" }, frm.FileNameForUpdate.OrderBy(s => s, StringComparer.Ordinal));
@@ -124,10 +132,7 @@ namespace WCFDeployer.Tests
         [Fact]
         public void LogLongerThanOneChunkIsUploadedWhole()
         {
-            frmLogin frm = new frmLogin(APPLICATION);
-            frm.Username = "alice";
-            frm.Password = "open sesame";
-            frm.cmbOK_Click(null, null);
+            login();
             string sLog = string.Join("\n", Enumerable.Range(0, 2000).Select(i => "line " + i));
             File.WriteAllText(Path.Combine(m_sBinFolder, "deployment.log"), sLog);
 
