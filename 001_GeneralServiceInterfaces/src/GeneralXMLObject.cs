@@ -123,7 +123,8 @@ namespace GeneralServiceInterfaces
 			{
 				reader.ReadStartElement();
 				DataRow row = t.NewRow();
-				while (reader.NodeType.Equals(XmlNodeType.EndElement) != true)
+				// MoveToContent skips whitespace between the elements of an indented fragment
+				while (reader.MoveToContent().Equals(XmlNodeType.EndElement) != true)
 				{
 					// check to see if we are adding the element
 					if (bColAdd == true)

@@ -96,6 +96,10 @@ namespace WCFDeployer.Tests
             Assert.Equal(new object[] { "a.exe", "10" }, tResult.Rows[0].ItemArray);
             Assert.Equal(new object[] { "b.dat", "" }, tResult.Rows[1].ItemArray);
 
+            XmlReader oIndented = XmlReader.Create(new StringReader("<Message>\n  <Row>\n    <Name>a.exe</Name>\n    <Size>10</Size>\n  </Row>\n</Message>"));
+            oIndented.ReadStartElement("Message");
+            Assert.Equal(new object[] { "a.exe", "10" }, o.XMLToDataSet("Files", oIndented).Tables["Files"].Rows[0].ItemArray);
+
             Assert.Empty(o.XMLToDataSet("Files", write(oWriter => o.DataSetToXML(oWriter, new DataSet()))).Tables["Files"].Rows);
         }
     }
