@@ -67,6 +67,8 @@ namespace WCFDeployer
                     }
                 }
 
+                // close the previous factory and channel before replacing them
+                this.Dispose();
                 NetTcpBinding tnBinding = new NetTcpBinding();
                 tnBinding.Security.Mode = SecurityMode.None;
                 tnBinding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
@@ -78,6 +80,7 @@ namespace WCFDeployer
             catch (Exception ex)
             {
                 LogHelper.LogMessage(sLogName, ex.Message + ex.StackTrace);
+                throw;
             }
         }
         //
@@ -100,7 +103,20 @@ namespace WCFDeployer
         {
             if (this.m_oIDeployerWCFServiceClient != null)
             {
-                ((IChannel)this.m_oIDeployerWCFServiceClient).Close();
+                // a faulted channel throws on Close, it can only be aborted
+                if (((IChannel)this.m_oIDeployerWCFServiceClient).State == CommunicationState.Faulted)
+                {
+                    ((IChannel)this.m_oIDeployerWCFServiceClient).Abort();
+                }
+                else
+                {
+                    ((IChannel)this.m_oIDeployerWCFServiceClient).Close();
+                }
+            }
+            if (this.m_cf != null)
+            {
+                this.m_cf.Close();
+                this.m_cf = null;
             }
         }
 

@@ -59,7 +59,7 @@ namespace WCFDeployer
 
         public Dictionary<string, object> GetAllValues(string keyName)
         {
-            RegistryKey oReg = Registry.CurrentUser.OpenSubKey("Software\\DORDANOR\\" + keyName, true);
+            RegistryKey oReg = Registry.CurrentUser.OpenSubKey("Software\\DORDANOR\\" + keyName, false);
             Dictionary<string, object> dict = new Dictionary<string, object>();
             if (oReg != null)
             {
@@ -67,6 +67,7 @@ namespace WCFDeployer
                 {
                     dict[name] = oReg.GetValue(name);
                 }
+                oReg.Close();
             }
             return dict;
         }
@@ -176,8 +177,9 @@ namespace WCFDeployer
                             isServerUp = true;
                             break;
                         }
-                        catch
+                        catch (Exception exBackup)
                         {
+                            LogHelper.LogMessage(sLogName, exBackup.Message + exBackup.StackTrace);
                             continue;
                         }
                     }

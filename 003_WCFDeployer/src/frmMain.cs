@@ -193,6 +193,8 @@ namespace WCFDeployer
             catch (Exception ex)
             {
                 LogHelper.LogMessage(sLogName, ex.Message + ex.StackTrace);
+                MessageBox.Show(ex.Message, "error", MessageBoxButtons.OK);
+                this.Close();
             }
         }
 
@@ -226,6 +228,7 @@ namespace WCFDeployer
                 if (File.Exists(sLogName))
                 {
                     int iTotallyUploaded = 0;
+                    bool bUploadFailed = false;
 
                     using (FileStream fileStream = new FileStream(sLogName, FileMode.Open, FileAccess.Read))
                     {
@@ -271,6 +274,7 @@ namespace WCFDeployer
                                 //check return response
                                 if (iNumBytes < BufferSize || !oResponse.Result)
                                 {
+                                    bUploadFailed = !oResponse.Result;
                                     break;
                                 }
                                 else
@@ -292,8 +296,11 @@ namespace WCFDeployer
                             }
                         }
                     }
-                    //delete log file after uploading
-                    File.Delete(sLogName);
+                    //delete log file after uploading, keep it for the next upload if the server failed
+                    if (!bUploadFailed)
+                    {
+                        File.Delete(sLogName);
+                    }
                 }
             }
             catch (Exception)
@@ -456,6 +463,7 @@ namespace WCFDeployer
                         else
                         {
                             LogHelper.LogMessage(sLogName, " " + fName + " failed to synchronise!");
+                            System.IO.File.Delete(strTmpServerFile);
                             throw new Exception("Errors occurred on server side when downloading file " + fName + "!");
                         }
                     } while (res != null && !res.FileEnd);

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.Threading;
 using DeployerServer;
 using Microsoft.Win32;
@@ -77,6 +78,11 @@ namespace WCFDeployer.Tests
                 Assert.Equal(System.Windows.Forms.DialogResult.OK, frm.DialogResult);
                 Assert.Equal(new[] { "SampleApp.exe", "readme.txt" }, frm.FileNameForUpdate.OrderBy(s => s, StringComparer.Ordinal));
                 Assert.Contains(DeployerWCFServiceInterface.Instance.UserID, m_oService.Sessions);
+
+                // switching to a backup server closes the channel in use, and a bad address is not swallowed
+                IChannel oChannel = (IChannel)DeployerWCFServiceInterface.Instance.IDeployerWCFServiceClient;
+                Assert.Throws<UriFormatException>(() => DeployerWCFServiceInterface.Instance.initBackup("no address"));
+                Assert.Equal(CommunicationState.Closed, oChannel.State);
             }
             finally
             {
@@ -130,7 +136,7 @@ namespace WCFDeployer.Tests
         }
 
         [Fact]
-        public void LogLongerThanOneChunkIsUploadedWhole()
+        public void LogLongerThanOneChunkIsUploadedWholeAndKeptWhenRejected()
         {
             login();
             string sLog = string.Join("\n", Enumerable.Range(0, 2000).Select(i => "line " + i));
@@ -140,6 +146,12 @@ namespace WCFDeployer.Tests
 
             Assert.Equal(sLog, File.ReadAllText(Directory.GetFiles(Path.Combine(m_sServerFolder, "logs")).Single()));
             Assert.False(File.Exists(Path.Combine(m_sBinFolder, "deployment.log")));
+
+            // the server has ended the session, so it refuses the upload
+            DeployerWCFServiceInterface.Instance.IDeployerWCFServiceClient.DeployerQuit(new IDeployWCFServiceBase.ServiceDataContract.DeployerQuitRequest(DeployerWCFServiceInterface.Instance.UserID));
+            File.WriteAllText(Path.Combine(m_sBinFolder, "deployment.log"), "kept");
+            new frmMain().UploadLogToServer();
+            Assert.Equal("kept", File.ReadAllText(Path.Combine(m_sBinFolder, "deployment.log")));
         }
     }
 }
