@@ -42,7 +42,7 @@ namespace WCFDeployer
                 if (current.Id != process.Id)//如果不是当前进程
                 {
                     // Command 9 restores a minimized window before it is brought to the front.
-                    ShowWindow(process.MainWindowHandle, Convert.ToInt32("9"));//首先显示进程
+                    ShowWindow(process.MainWindowHandle, 9);//首先显示进程
                     SetForegroundWindow((int)process.MainWindowHandle);//将进程拿到前台;
                     // Killing the current process ends this copy at once, so Application.Run is
                     // never reached when another instance exists.
