@@ -55,8 +55,8 @@ namespace WCFDeployer
 
         private void setup(string sUri)
         {
-            string exeFile = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
-            string sLogName = exeFile + "\\deployment.log";
+            string executingPath = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
+            string sLogName = executingPath + "\\deployment.log";
             try
             {
                 if (string.IsNullOrEmpty(sUri))

@@ -79,8 +79,8 @@ namespace WCFDeployer
         /// <param name="sUri">backup server uri</param>
         private void processLogin(bool bIsBackupServer, string sUri)
         {
-            string exeFile = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
-            string sLogName = exeFile + "\\deployment.log";
+            string executingPath = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
+            string sLogName = executingPath + "\\deployment.log";
             LogHelper.LogMessage(sLogName, "User confirmed login");
             string sVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
             
@@ -108,7 +108,7 @@ namespace WCFDeployer
                 // they will be added to the updated list and re-downloaded.
                 foreach (IDeployWCFServiceBase.ServiceDataContract.ApplicationFileInfo file in oResponse.FilesInfo)
                 {
-                    string sLocalFileName = exeFile + "\\" + m_sApplicationName + "\\" + file.Name;
+                    string sLocalFileName = executingPath + "\\" + m_sApplicationName + "\\" + file.Name;
                     if (System.IO.File.Exists(sLocalFileName))
                     {
                         System.IO.FileInfo info = new FileInfo(sLocalFileName);
@@ -149,8 +149,8 @@ namespace WCFDeployer
         {
             m_dictFendalinServers = GetAllValues(@"FendalinPhone\Servers");
 
-            string exeFile = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
-            string sLogName = exeFile + "\\deployment.log";
+            string executingPath = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
+            string sLogName = executingPath + "\\deployment.log";
             LogHelper.LogMessage(sLogName, "User confirmed login");
             try
             {

@@ -66,8 +66,8 @@ namespace WCFDeployer
         /// </summary>
         private void frmMain_Load(object sender, EventArgs e)
         {
-            string exeFile = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
-            string sLogName = exeFile + "\\deployment.log";
+            string executingPath = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
+            string sLogName = executingPath + "\\deployment.log";
             try
             {
                 //get application name using reading config, different clients should use different applications
@@ -222,8 +222,8 @@ namespace WCFDeployer
         {
             try
             {
-                string exeFile = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
-                string sLogName = exeFile + "\\deployment.log";
+                string executingPath = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
+                string sLogName = executingPath + "\\deployment.log";
 
                 if (File.Exists(sLogName))
                 {
@@ -311,8 +311,8 @@ namespace WCFDeployer
 
         private void frmMain_FormClosed(object sender, FormClosedEventArgs e)
         {
-            string exeFile = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
-            string sLogName = exeFile + "\\deployment.log";
+            string executingPath = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
+            string sLogName = executingPath + "\\deployment.log";
             if (m_bLoginDone)
             {
                 UploadLogToServer();
@@ -349,8 +349,8 @@ namespace WCFDeployer
         //if LOGIN SUCCESSFUL, begin deploy files
         private void deployApplication()
         {
-            string exeFile = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
-            string sLogName = exeFile + "\\deployment.log";
+            string executingPath = (new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
+            string sLogName = executingPath + "\\deployment.log";
 
             try
             {
@@ -369,7 +369,7 @@ namespace WCFDeployer
                 {
                     info("Downloading file '" + fName + "'...");
                     LogHelper.LogMessage(sLogName, " Synchronising " + fName);
-                    if (!isInsideFolder(exeFile + "\\" + appFolder, exeFile + "\\" + appFolder + "\\" + fName))
+                    if (!isInsideFolder(executingPath + "\\" + appFolder, executingPath + "\\" + appFolder + "\\" + fName))
                     {
                         LogHelper.LogMessage(sLogName, " " + fName + " failed to synchronise!");
                         throw new Exception("Invalid file name " + fName + " received from server!");
@@ -470,7 +470,7 @@ namespace WCFDeployer
 
                     if (System.IO.File.Exists(strTmpServerFile))
                     {
-                        string strAppFolder = exeFile + "\\" + appFolder;
+                        string strAppFolder = executingPath + "\\" + appFolder;
                         if (!System.IO.Directory.Exists(strAppFolder))
                         {
                             System.IO.Directory.CreateDirectory(strAppFolder);
@@ -505,8 +505,8 @@ namespace WCFDeployer
                     strArgs = strArgs + " " + this.m_sCompany;
                 }
 
-                LogHelper.LogMessage(sLogName, " start application " + exeFile + "\\" + appFolder + "\\" + this.m_sApplication + ".exe");
-                Process.Start(exeFile + "\\" + appFolder + "\\" + this.m_sApplication + ".exe", strArgs);
+                LogHelper.LogMessage(sLogName, " start application " + executingPath + "\\" + appFolder + "\\" + this.m_sApplication + ".exe");
+                Process.Start(executingPath + "\\" + appFolder + "\\" + this.m_sApplication + ".exe", strArgs);
             }
             catch (Exception e)
             {
